@@ -100,7 +100,7 @@ public static class Scenes
     /// Level i lies at x = 100 i, so no level's hazards reach another: ground, walls, the spawn point at 0 and
     /// the exit at 12, with the level's own pieces between them.
     /// </summary>
-    static GameObject Level(int i) => Engine.Prefab("Level " + i, () =>
+    static GameObject Level(int i) => Engine.Prefab(() =>
     {
         var root = new GameObject("Level " + i).transform;
         root.position = new Vector3(100 * i, 0);
@@ -155,7 +155,7 @@ public static class Scenes
             var shooting = turret.AddComponent<TurretShooting>();
             Set(shooting, "shootCooldownMin", 1f);
             Set(shooting, "shootCooldownMax", 2f);
-            Set(shooting, "projectilePrefab", Engine.Prefab("Projectile", () =>
+            Set(shooting, "projectilePrefab", Engine.Prefab(() =>
             {
                 var projectile = Box(null, "Projectile", 0, 0, 0.2f, 0.2f, true);
                 Set(projectile.AddComponent<ProjectileMovement>(), "projectileSpeed", 0.1f);

@@ -23,9 +23,9 @@ namespace UnityEngine
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         /// <summary>A prefab: kept out of the scene; Instantiate calls build and wakes what it made.</summary>
-        public static GameObject Prefab(string name, Func<GameObject> build)
+        public static GameObject Prefab(Func<GameObject> build)
         {
-            var prefab = new GameObject(name) { build = build };
+            var prefab = new GameObject("Prefab") { build = build };
             objects.Remove(prefab);
             return prefab;
         }
