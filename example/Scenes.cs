@@ -158,7 +158,7 @@ public static class Scenes
             Set(shooting, "projectilePrefab", Engine.Prefab(() =>
             {
                 var projectile = Box(null, "Projectile", 0, 0, 0.2f, 0.2f, true);
-                Set(projectile.AddComponent<ProjectileMovement>(), "projectileSpeed", 0.1f);
+                Set(projectile.AddComponent<ProjectileMovement>(), "projectileSpeed", 5f);
                 return projectile;
             }));
         }

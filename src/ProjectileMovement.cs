@@ -38,14 +38,14 @@ public class ProjectileMovement : MonoBehaviour
 
     void Update()
     {
-        // Speed is added once per frame with no deltaTime, so travel depends on the frame rate.
+        // Speed is in units per second, scaled by the frame's deltaTime.
         if (playerIsLeft)
         {
-            gameObject.transform.position = new Vector2(gameObject.transform.position.x - projectileSpeed, gameObject.transform.position.y);
+            gameObject.transform.position = new Vector2(gameObject.transform.position.x - projectileSpeed * Time.deltaTime, gameObject.transform.position.y);
         }
         else
         {
-            gameObject.transform.position = new Vector2(gameObject.transform.position.x + projectileSpeed, gameObject.transform.position.y);
+            gameObject.transform.position = new Vector2(gameObject.transform.position.x + projectileSpeed * Time.deltaTime, gameObject.transform.position.y);
         }
     }
 }

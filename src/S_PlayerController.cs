@@ -197,7 +197,8 @@ public class S_PlayerController : MonoBehaviour
         }
         Debug.DrawRay(cC2D.bounds.center, Vector2.left * (cC2D.bounds.extents.y + 0.2f), bRaycast);
         //Check the ceiling
-        RaycastHit2D raycastHitUp = Physics2D.BoxCast(cC2D.bounds.center, cC2D.bounds.size * 0.9f, 0, Vector2.up, 0.4f, groundLayer);
+        // 0.6 reaches from the crouched box's top (0.165 below the position) past the standing capsule's (0.41 above).
+        RaycastHit2D raycastHitUp = Physics2D.BoxCast(cC2D.bounds.center, cC2D.bounds.size * 0.9f, 0, Vector2.up, 0.6f, groundLayer);
         if (raycastHitUp.collider != null)
         {
             nextToCeiling = true;
@@ -245,6 +246,8 @@ public class S_PlayerController : MonoBehaviour
         if (actionInput && selectedInteractableGO != null)
         {
             selectedInteractableGO.GetComponent<I_Interactable>().Interact();
+            // Used up until Update reads the keys again, so fixed steps that share a frame act once.
+            actionInput = false;
         }
     }
 

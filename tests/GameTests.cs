@@ -24,6 +24,7 @@ public class GameTests
         if (GameManager.Instance) Object.Destroy(GameManager.Instance.gameObject);
         GameManager.Instance = null;
         Engine.quit = false;
+        Time.deltaTime = 0.02f;
         Scenes.Register();
         Engine.Load(scene);
     }
@@ -333,6 +334,11 @@ public class GameTests
         var x = shot.transform.position.x;
         Run(1);
         Assert.True(shot.transform.position.x < x);
+        // At 25 frames a second it flies as fast: 1 more in 0.2 s.
+        Time.deltaTime = 0.04f;
+        Run(5);
+        Assert.InRange(x - shot.transform.position.x, 1.09f, 1.11f);
+        Time.deltaTime = 0.02f;
         Place(11, 0.5f);
         Run(45);
         Assert.False(sprite.flipX);
@@ -375,6 +381,14 @@ public class GameTests
         Assert.Empty(gm.keysOff);
         Assert.Empty(gm.keysInUse.Intersect(inUse));
         Assert.True(hard.inner.activeSelf);
+        // At 25 frames a second two fixed steps read one frame's input: a press still shuffles once.
+        Time.deltaTime = 0.04f;
+        for (int i = 0; i < 4; i++)
+        {
+            inUse = gm.keysInUse.ToList();
+            Run(2, gm.action);
+            Assert.Empty(gm.keysInUse.Intersect(inUse));
+        }
     }
 
     [Fact]

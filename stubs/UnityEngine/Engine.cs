@@ -20,6 +20,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<(GameObject target, string message, int frame)> animationEvents = new List<(GameObject, string, int)>();
         internal static int sceneToLoad = -1, frame, building;
+        static float fixedTime;
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         /// <summary>A prefab: kept out of the scene; Instantiate calls build and wakes what it made.</summary>
@@ -82,12 +83,15 @@ namespace UnityEngine
                 foreach (var s in Scripts(objects[i], s => s.started && s.enabled)) s.Send(message);
         }
 
-        /// <summary>One frame of 0.02 s, with one fixed step.</summary>
+        /// <summary>One frame of Time.deltaTime, with a fixed step for each 0.02 s it brings.</summary>
         public static void Frame()
         {
             frame++;
-            Run("FixedUpdate");
-            PhysicsStep();
+            for (fixedTime += Time.deltaTime; fixedTime > Time.fixedDeltaTime / 2; fixedTime -= Time.fixedDeltaTime)
+            {
+                Run("FixedUpdate");
+                PhysicsStep();
+            }
             Run("Update");
             foreach (var c in coroutines.ToList())
             {

@@ -78,7 +78,8 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime => 0.02f;
+        /// <summary>0.02 s unless a test sets another frame rate.</summary>
+        public static float deltaTime = 0.02f;
         public static float fixedDeltaTime => 0.02f;
     }
 
