@@ -20,7 +20,6 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<(GameObject target, string message, int frame)> animationEvents = new List<(GameObject, string, int)>();
         internal static int sceneToLoad = -1, frame, building;
-        static float fixedTime;
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         /// <summary>A prefab: kept out of the scene; Instantiate calls build and wakes what it made.</summary>
@@ -87,7 +86,7 @@ namespace UnityEngine
         public static void Frame()
         {
             frame++;
-            for (fixedTime += Time.deltaTime; fixedTime > Time.fixedDeltaTime / 2; fixedTime -= Time.fixedDeltaTime)
+            for (int step = 0; step < MathF.Round(Time.deltaTime / Time.fixedDeltaTime); step++)
             {
                 Run("FixedUpdate");
                 PhysicsStep();
