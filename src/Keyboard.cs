@@ -21,7 +21,7 @@ public class Keyboard : MonoBehaviour
     }
 
     /// <summary>
-    /// Maps A..Z to 0..25 from their ASCII values, and Space to the last sprite; keys must be
+    /// Maps A..Z to 0..25 counting from KeyCode.A, and Space to the last sprite; keys must be
     /// ordered to match.
     /// </summary>
     private int KeyCodeToInt(KeyCode keyCode)
@@ -32,7 +32,7 @@ public class Keyboard : MonoBehaviour
         }
         else
         {
-            return ((int)keyCode) - 97;
+            return (int)keyCode - (int)KeyCode.A;
         }
     }
 
