@@ -137,8 +137,7 @@ public class GameManager : MonoBehaviour
         }
         // Every level prefab must contain an S_SpawnPoint, and entering a level resets the
         // checkpoint to it.
-        S_SpawnPoint s = currentLevelInstance.GetComponentInChildren<S_SpawnPoint>();
-        Vector3 spawnPoint = s.transform.position;
+        Vector3 spawnPoint = currentLevelInstance.GetComponentInChildren<S_SpawnPoint>().transform.position;
         PlayerController.transform.position = spawnPoint;
 
         lastCheckpoint = spawnPoint;
