@@ -305,9 +305,9 @@ public class GameManager : MonoBehaviour
     public void ShuffleAllKeys()
     {
         // Iterates over a copy because SetKeyInUse adds to keysInUse during the loop.
-        List<KeyCode> tempListOfKeyOnInUse = new List<KeyCode>(keysInUse);
+        List<KeyCode> oldKeysInUse = new List<KeyCode>(keysInUse);
 
-        foreach (KeyCode keyInUse in tempListOfKeyOnInUse)
+        foreach (KeyCode keyInUse in oldKeysInUse)
         {
             KeyCode keyOn = keysOn[Random.Range(0, keysOn.Count)];
             // The old keys are freed only after every new pick, so no control is given back its
@@ -322,7 +322,7 @@ public class GameManager : MonoBehaviour
             else if (dash == keyInUse) { dash = keyOn; }
         }
 
-        foreach (KeyCode keyInUse in tempListOfKeyOnInUse)
+        foreach (KeyCode keyInUse in oldKeysInUse)
         {
             SetKeyOn(keyInUse);
         }
